@@ -21,7 +21,7 @@ namespace Obleren.Plugins.Episerver.Business
         }
         public string GetEtag(string oblerenKey)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://api.embedrender.example/v2.0.0/render/html/" + oblerenKey);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Constants.ApiUrl + oblerenKey);
             using (var response = (HttpWebResponse)request.GetResponse())
             {
                 return response.Headers["Etag"];

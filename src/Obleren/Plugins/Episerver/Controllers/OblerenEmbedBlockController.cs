@@ -7,7 +7,6 @@
 using System.Web.Mvc;
 using EPiServer;
 using EPiServer.DataAccess;
-using EPiServer.Framework.DataAnnotations;
 using EPiServer.Security;
 using EPiServer.ServiceLocation;
 using EPiServer.Web.Mvc;
@@ -39,7 +38,7 @@ namespace Obleren.Plugins.Episerver.Controllers
                 newBlock.Etag = productionEtag;
                 _contentRepo.Service.Save(newBlock, SaveAction.Publish, AccessLevel.NoAccess);
             }
-            return this.PartialView("~/views/blocks/weldembedblock.cshtml", currentBlock);
+            return this.PartialView("~/Views/Blocks/OblerenEmbedBlock.cshtml", currentBlock);
         }
         /// <summary>
         /// Get the published etag for this content block
@@ -47,7 +46,7 @@ namespace Obleren.Plugins.Episerver.Controllers
         /// <param name="oblerenKey">The Obleren key that represents the published embed</param>
         string GetProductionEtag(string currentEtag, string oblerenKey)
         {
-            WebRequest request = WebRequest.Create("https://api.embedrender.example/v2.0.0/render/html/" + oblerenKey);
+            WebRequest request = WebRequest.Create(Business.Constants.ApiUrl + oblerenKey);
             using (var response = (HttpWebResponse)request.GetResponse())
             {
                 // GetResponse throws a WebException for error statuses, so a tag is only returned
