@@ -52,7 +52,8 @@ namespace Example
                 {
                     var block = (OblerenEmbedBlock)Repository.Get(guid);
                     Console.WriteLine(Render(block));
-                    if (Repository.Get(guid) != block) Console.WriteLine("Published a clone with tag " + ((OblerenEmbedBlock)Repository.Get(guid)).Etag);
+                    var latest = (OblerenEmbedBlock)Repository.Get(guid);
+                    if (latest != block) Console.WriteLine("Published a clone with tag " + latest.Etag);
                 }
             engine.Uninitialize();
         }

@@ -12,6 +12,8 @@ namespace RenderService
 {
     public static class Program
     {
+        private const string Base = "/v2.0.0/render/html/";
+
         public static void Main(string[] args)
         {
             Start(args[0], int.Parse(args[1]));
@@ -21,14 +23,14 @@ namespace RenderService
         public static void Start(string folder, int port)
         {
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/v2.0.0/render/html/");
+            listener.Prefixes.Add("http://127.0.0.1:" + port + Base);
             listener.Start();
             new Thread(() => { while (true) Answer(listener.GetContext(), folder); }) { IsBackground = true }.Start();
         }
 
         private static void Answer(HttpListenerContext context, string folder)
         {
-            var file = Path.Combine(folder, context.Request.Url.AbsolutePath.Substring("/v2.0.0/render/html/".Length) + ".html");
+            var file = Path.Combine(folder, context.Request.Url.AbsolutePath.Substring(Base.Length) + ".html");
             var response = context.Response;
             if (!File.Exists(file)) { response.StatusCode = 404; response.Close(); return; }
             var html = File.ReadAllBytes(file);
