@@ -6,6 +6,7 @@
  */
 using System.Web.Mvc;
 using EPiServer;
+using EPiServer.Core;
 using EPiServer.DataAccess;
 using EPiServer.Security;
 using EPiServer.ServiceLocation;
@@ -36,7 +37,7 @@ namespace Obleren.Plugins.Episerver.Controllers
                 // saved on a writable clone.
                 var newBlock = currentBlock.CreateWritableClone() as OblerenEmbedBlock;
                 newBlock.Etag = productionEtag;
-                _contentRepo.Service.Save(newBlock, SaveAction.Publish, AccessLevel.NoAccess);
+                _contentRepo.Service.Save((IContent)newBlock, SaveAction.Publish, AccessLevel.NoAccess);
             }
             return this.PartialView("~/Views/Blocks/OblerenEmbedBlock.cshtml", currentBlock);
         }

@@ -48,7 +48,7 @@ namespace Obleren.Plugins.Episerver.Business.Initialization
                 //Get the latest Etag from Obleren
                 BlobHelper helper = new BlobHelper();
                 ((OblerenEmbedBlock)e.Content).Etag = helper.GetEtag(((OblerenEmbedBlock)e.Content).OblerenKey);
-                _contentRepo.Service.Save((OblerenEmbedBlock)e.Content, SaveAction.CheckIn, AccessLevel.NoAccess);
+                _contentRepo.Service.Save(e.Content, SaveAction.CheckIn, AccessLevel.NoAccess);
             }
         }
     }
