@@ -13,7 +13,6 @@ using EPiServer.ServiceLocation;
 using EPiServer.Web.Mvc;
 using Obleren.Plugins.Episerver.Models;
 using System.Net;
-using System.Web.Mvc;
 
 
 namespace Obleren.Plugins.Episerver.Controllers
@@ -52,8 +51,7 @@ namespace Obleren.Plugins.Episerver.Controllers
             {
                 // GetResponse throws a WebException for error statuses, so a tag is only returned
                 // from a successful response.
-                string answer = response.Headers["Etag"];
-                return answer;
+                return response.Headers["Etag"];
             }
         }
     }
