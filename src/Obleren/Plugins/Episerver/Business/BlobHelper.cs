@@ -21,7 +21,7 @@ namespace Obleren.Plugins.Episerver.Business
         }
         public string GetEtag(string oblerenKey)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Constants.ApiUrl + oblerenKey);
+            WebRequest request = WebRequest.Create(Constants.ApiUrl + oblerenKey);
             using (var response = (HttpWebResponse)request.GetResponse())
             {
                 return response.Headers["Etag"];
@@ -35,7 +35,7 @@ namespace Obleren.Plugins.Episerver.Business
         {
             // Requests a render 100 wide and uses its x-canvas-height header, or "100%" when that
             // header is missing.
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Constants.ApiUrl + oblerenKey + "?width=100");
+            WebRequest request = WebRequest.Create(Constants.ApiUrl + oblerenKey + "?width=100");
             using (var response = (HttpWebResponse)request.GetResponse())
             {
                 return response.Headers["x-canvas-height"] ?? "100%";
